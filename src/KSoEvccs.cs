@@ -257,12 +257,12 @@ namespace KSoEvccsBD
             }
             catch (System.TimeoutException E)
             {
-                // A timeout is not thrown. It is returned as 0, with the exception message in
-                // p_txtError and the number 0 in p_data_out.
+                // A timeout is not thrown. It is returned as -1, not the success code 0, with the
+                // exception message in p_txtError and the number 0 in p_data_out.
                 p_data_out = 0;
                 p_txtError = E.Message;
                 
-                return 0;
+                return -1;
             }
             catch (System.Exception E)
             {
@@ -520,14 +520,12 @@ namespace KSoEvccsBD
 
         /// <summary>
         /// Reconnecting needs Set_Appserver and ProgramLogin to have run earlier on this instance,
-        /// since it reuses their stored arguments. A nonzero login result is thrown with the
-        /// service's error text.
+        /// since it reuses their stored arguments. A nonzero login result, a timeout included, is
+        /// thrown with its error text.
         /// </summary>
         void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            // A login that times out returns 0 from ProgramLogin, so it passes this check without
-            // an exception.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
@@ -535,15 +533,17 @@ namespace KSoEvccsBD
         }
 
        /// <summary>
-       /// Each call builds a new channel and replaces the old one. The old channel is not closed
-       /// here.
+       /// Each call builds a new channel and replaces the old one, which is aborted so that its
+       /// connection is released.
        /// </summary>
        public void Set_Appserver(string valueA, string valueB)
         {
  	        g_valueA = valueA; g_valueB = valueB;
             // The two values are kept so that InicializaServer can rebuild the same channel after
             // a failure.
+            IKSoEvccsWCF anterior = this.com;
             this.com = new ServiceWrapper<IKSoEvccsWCF>(valueA, valueB).Channel;
+            if (anterior != null) { ((System.ServiceModel.IClientChannel)anterior).Abort(); }
         }
 
 

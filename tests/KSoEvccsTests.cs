@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.Threading;
 using KSoEvccsBD;
 using KSoEvccsWCF;
 using Xunit;
@@ -14,6 +15,13 @@ namespace Tests
         readonly ServiceHost host = new ServiceHost(typeof(Servicio));
         public Servidor() { host.Open(); }
         public void Dispose() { host.Close(); }
+    }
+
+    /// <summary>Holds back the stand-in's next line, and so its answer, until Sigue is set.</summary>
+    class Retenida : StringWriter
+    {
+        public readonly ManualResetEvent Sigue = new ManualResetEvent(false);
+        public override void WriteLine(string value) { Sigue.WaitOne(); }
     }
 
     /// <summary>
@@ -193,6 +201,18 @@ namespace Tests
             kso.Set_Appserver("", "");
             Assert.Equal(1, kso.ProgramLogin(new object[] { "" }, out salida, out error));
             Assert.Equal("Falta el usuario", error);
+        }
+
+        [Fact]
+        public void IngresoQueSeAgotaNoDevuelveExito()
+        {
+            kso.Set_Appserver("ana", "clave");
+            Retenida retenida = new Retenida();
+            TextWriter antes = Console.Out;
+            Console.SetOut(retenida);
+            try { Assert.Equal(-1, kso.ProgramLogin(new object[] { "ana", "clave" }, out salida, out error)); }
+            finally { retenida.Sigue.Set(); Console.SetOut(antes); }
+            Assert.NotEmpty(error);
         }
 
         [Fact]
