@@ -44,10 +44,10 @@ namespace Tests
         }
 
         /// <summary>What the stand-in prints while the call runs: a line with the session's state.</summary>
-        static string Salida(Action llamada)
+        static string Salida(Action llamada, StringWriter texto = null)
         {
             TextWriter antes = Console.Out;
-            StringWriter texto = new StringWriter();
+            texto = texto ?? new StringWriter();
             Console.SetOut(texto);
             try { llamada(); } finally { Console.SetOut(antes); }
             return texto.ToString();
@@ -208,10 +208,8 @@ namespace Tests
         {
             kso.Set_Appserver("ana", "clave");
             Retenida retenida = new Retenida();
-            TextWriter antes = Console.Out;
-            Console.SetOut(retenida);
-            try { Assert.Equal(-1, kso.ProgramLogin(new object[] { "ana", "clave" }, out salida, out error)); }
-            finally { retenida.Sigue.Set(); Console.SetOut(antes); }
+            try { Salida(() => Assert.Equal(-1, kso.ProgramLogin(new object[] { "ana", "clave" }, out salida, out error)), retenida); }
+            finally { retenida.Sigue.Set(); }
             Assert.NotEmpty(error);
         }
 
