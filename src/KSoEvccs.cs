@@ -236,9 +236,8 @@ namespace KSoEvccsBD
                 g_data_in = p_data_in;
                 // p_data_in must be an object array, and a DBNull is not accepted here. A failed
                 // cast ends in the general catch as a COMException.
-                object[] pDataIN = ((object[])p_data_in);
                 object[] pDataOUT;
-                int Result = com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+                int Result = com.ProgramLogin((object[])p_data_in, out pDataOUT, out p_txtError);
                 p_data_out = pDataOUT;
                 return Result;
 
@@ -283,7 +282,7 @@ namespace KSoEvccsBD
             }
             else
             {
-                pDataIN_ = ((object[])pDataIN);
+                pDataIN_ = (object[])pDataIN;
             }
             try
             {
@@ -373,9 +372,8 @@ namespace KSoEvccsBD
             {
                 // pArrPrograma must be an object array. The service's output array is handed back
                 // to COM as a plain object.
-                object[] pArrPrograma_ = ((object[])pArrPrograma);
                 object[] pDataOUT_;
-                this.com.BuscarPathProgramaArreglo(pArrPrograma_, pStParams, pStTipUsua, pStCodUsua, out pDataOUT_);
+                this.com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOUT_);
                 pDataOUT = pDataOUT_;
 
             }
@@ -405,9 +403,7 @@ namespace KSoEvccsBD
             {
                 // GenerarRMT, AsignaEmpresa and EjecutarSQL all need an object array input. They
                 // do not treat DBNull as an empty input the way Generic does.
-                object[] pDataIN_ = ((object[])pDataIN);
-                int Result = com.GenerarRMT(pDataIN_);
-                return Result;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException E)
             {
@@ -433,8 +429,7 @@ namespace KSoEvccsBD
         {
             try
             {
-                object[] pDataIN_ = ((object[])pDataIN);
-                com.AsignaEmpresa(pDataIN_);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException E)
             {
@@ -461,11 +456,10 @@ namespace KSoEvccsBD
         {
             try
             {
-                object[] pDataIN_ = ((object[])pDataIN);
                 object[] pDataOUT_;
                 // The service reports SQL errors through pStError and the return value, not
                 // through exceptions. Only transport and fault errors reach the catch clauses.
-                int Result = com.EjecutarSQL(pDataIN_, out pDataOUT_, out pStError);
+                int Result = com.EjecutarSQL((object[])pDataIN, out pDataOUT_, out pStError);
                 pDataOUT = pDataOUT_;
                 return Result;
             }
