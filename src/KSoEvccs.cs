@@ -248,11 +248,7 @@ namespace KSoEvccsBD
             }
             catch (System.ServiceModel.CommunicationException E)
             {
-                if (((System.ServiceModel.IClientChannel)this.com).State != System.ServiceModel.CommunicationState.Opened)
-                { throw new System.Runtime.InteropServices.COMException(E.Message); }
-                else
-                { throw new System.Runtime.InteropServices.COMException(E.Message); }
-
+                throw new System.Runtime.InteropServices.COMException(E.Message);
             }
             catch (System.TimeoutException E)
             {
