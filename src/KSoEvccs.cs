@@ -505,8 +505,8 @@ namespace KSoEvccsBD
         object g_data_in;
 	    object g_data_out;
 	    string g_Txterror;
-	    string g_valueA;
-        string g_valueB;
+	    string g_userName;
+        string g_password;
 
         /// <summary>
         /// Reconnecting needs Set_Appserver and ProgramLogin to have run earlier on this instance,
@@ -515,7 +515,7 @@ namespace KSoEvccsBD
         /// </summary>
         void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_userName, g_password);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
@@ -528,7 +528,7 @@ namespace KSoEvccsBD
        /// </summary>
        public void Set_Appserver(string valueA, string valueB)
         {
- 	        g_valueA = valueA; g_valueB = valueB;
+ 	        g_userName = valueA; g_password = valueB;
             // The two values are kept so that InicializaServer can rebuild the same channel after
             // a failure.
             IKSoEvccsWCF anterior = this.com;
